@@ -1,0 +1,63 @@
+using System.Threading;
+
+using Valrinor.Base;
+
+namespace Valrinor.SDK.Internal {
+	/// <summary>
+	/// Future<T>: a future(promise) model for async action
+	/// </summary>
+	/// <typeparam name="T">The 1st type parameter.</typeparam>
+	internal sealed class Future<T>
+	{
+		private T storage;
+		private object m = new object ();
+		private bool hasValue = false;
+		private static int stress = 0;
+		private static int stressThreshold = 20;
+
+		public Future ()
+		{
+		}
+
+		public void Produce(T value)
+		{
+			NZDebug.Verbose ("Future<" + typeof(T).Name +">::Produce : " + value.ToString ());
+
+			if (hasValue)
+				throw new System.InvalidOperationException ("already has value");
+			
+			lock (m) {
+				storage = value;
+				hasValue = true;
+				if (stress > 0)
+					stress -= 1;
+				Monitor.Pulse (m);
+			}
+		}
+
+		public T Acquire (bool exceptionOnMainThread = false)
+		{
+			NZDebug.Verbose ("Future<" + typeof(T).Name + ">::BeginAcquire - STRESS : " + stress.ToString ());
+			if (stress >= stressThreshold)
+				NZDebug.Error ("Future::Stress over 20 - something went wrong. (current : " + stress.ToString () + ")");
+
+			if(exceptionOnMainThread && Valrinor.Base.NZAsyncManager.isMainThread)
+            {
+                NZDebug.Error("This API cannot be performed on main-thread. You may consider to use async version of it.");
+                throw new System.InvalidOperationException ("This API cannot be performed on main-thread. You may consider to use async version of it.");
+            }
+
+			if (!hasValue) {
+				lock (m) {
+					stress += 1;
+					while (!hasValue) {
+						Monitor.Wait (m, 50);
+						NZApplication.asyncManager.FlushQueuedActions();
+					}
+				}
+			}
+			NZDebug.Verbose ("Future<" + typeof(T).Name + ">::EndAcquire");
+			return storage;
+		}
+	}
+}

@@ -1,0 +1,53 @@
+using System;
+using UnityEngine;
+using Valrinor.Base;
+
+namespace Valrinor.SDK
+{
+    internal static class NZObjectExt
+    {
+        public static TReturn GetValueOrDefault<TKey, TReturn>(this NZObject<TKey, object> dictionary, TKey key, TReturn defaultValue)
+        {
+            if (typeof(TReturn).IsEnum)
+            {
+                return GetEnumValueOrDefault(dictionary, key, defaultValue);
+            }
+            else
+            {
+                object value;
+                if (dictionary.TryGetValue(key, out value))
+                {
+                    try
+                    {
+                        TReturn returnValue;
+                        if (typeof(TReturn) == typeof(long))
+                            returnValue = (TReturn)(object)Convert.ToInt64(value);
+                        else
+                            returnValue = (TReturn)value;
+                        return returnValue;
+                    }
+                    catch (Exception)
+                    {
+                        NZDebug.Debug("InvalidCasting : " + key.ToString() + " / " + value.ToString() + " / " + value.GetType().Name + " -> " + typeof(TReturn).Name);
+                        return defaultValue;
+                    }
+                }
+                else
+                {
+                    NZDebug.Debug("KeyNotFound : " + key.ToString());
+                    return defaultValue;                    
+                }
+            }
+        }
+
+        public static TReturn GetEnumValueOrDefault<TKey, TReturn>(this NZObject<TKey, object> dictionary, TKey key, TReturn defaultValue)
+        {
+            string v = GetValueOrDefault<TKey, string>(dictionary, key, string.Empty);
+            foreach (TReturn e in Enum.GetValues(typeof(TReturn)))
+            {
+                if (e.ToString().ToLower() == v.ToLower()) return e;
+            }
+            return defaultValue;
+        }
+    }
+}

@@ -1,0 +1,4 @@
+namespace LorraVio {
+	public class Tag {
+	}
+}

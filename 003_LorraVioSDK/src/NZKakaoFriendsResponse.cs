@@ -1,0 +1,45 @@
+using System.Collections.Generic;
+
+using ValrinorImpl.SDK;
+
+namespace LorraVio.SDK
+{
+	public sealed class NZKakaoFriendsResponse : NZObject<string, object>
+	{
+		internal NZKakaoFriendsResponse()
+		{
+		}
+
+		internal NZKakaoFriendsResponse(Dictionary<string, object> dic) : base(dic)
+		{
+			BuildSubitems();
+		}
+
+		#region Additional Methods
+		internal static readonly string keyTotalCount = "totalCount";
+		public int totalCount
+		{
+			get { return this.GetValueOrDefault(keyTotalCount, 0); }
+			set { this[keyTotalCount] = value; }
+		}
+
+		internal static readonly string keyFriendInfoList = "friendInfoList";
+		public List<NZKakaoFriendInfo> friendInfoList
+		{
+			get { return this.GetValueOrDefault(keyFriendInfoList, new List<NZKakaoFriendInfo>()); }
+			set { this[keyFriendInfoList] = value; }
+		}
+
+		private void BuildSubitems()
+		{
+			friendInfoList = new List<NZKakaoFriendInfo>();
+
+			var x = this[keyFriendInfoList] as Dictionary<string, object>[];
+			foreach (var d in x)
+			{
+				this.friendInfoList.Add(new NZKakaoFriendInfo(d));
+			}
+		}
+		#endregion // Additional Methods
+	}
+}
