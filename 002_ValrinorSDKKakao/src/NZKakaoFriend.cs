@@ -42,7 +42,7 @@ namespace Valrinor.SDK.Kakao
                                                     var list = new List<NZKakaoFriendInfo>();
                                                     if (code == NZResult.NZResultCode.Success)
                                                     {
-                                                        foreach(Dictionary<string, object> info in (List<Dictionary<string, object>>)contents["friendInfoList"])
+                                                        foreach(Dictionary<string, object> info in (object[])contents["friendInfoList"])
                                                         {
                                                             list.Add(new NZKakaoFriendInfo(info));
                                                         }

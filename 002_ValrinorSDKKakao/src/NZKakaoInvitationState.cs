@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Valrinor.Internal;
-using Valrinor.Json;
 using Valrinor.SDK.Internal;
 
 using NativeTypes = System.Collections.Generic.IDictionary<string, object>;

@@ -3,46 +3,20 @@ using UnityEngine;
 using System.Diagnostics;
 
 namespace Valrinor.Base {
-	public static class NZDebug {
-		[Conditional("ENABLE_VALRINOR_ABSTRACT")]
-		[Conditional("DEVELOPMENT_BUILD")]
-		[Conditional("UNITY_EDITOR")]
-		public static void Verbose (string str)
-		{
-			Debug.Log (str);
-		}
-
+	public partial class NZDebug {
 		[Conditional("ENABLE_VALRINOR_ABSTRACT")]
 		[Conditional("DEVELOPMENT_BUILD")]
 		[Conditional("UNITY_EDITOR")]
 		public static void Log (string str)
 		{
-			Debug.Log (str);
-		}
-
-		[Conditional("ENABLE_VALRINOR_ABSTRACT")]
-		[Conditional("DEVELOPMENT_BUILD")]
-		[Conditional("UNITY_EDITOR")]
-		public static void Warning (string str)
-		{
-			Debug.LogWarning (str);
-		}
-
-		[Conditional("ENABLE_VALRINOR_ABSTRACT")]
-		[Conditional("DEVELOPMENT_BUILD")]
-		[Conditional("UNITY_EDITOR")]
-		public static void Error (string str)
-		{
-			Debug.LogError (str);
+			UnityEngine.Debug.Log (str);
 		}
 	}
 }
 
 namespace Valrinor.Internal {
-	public partial struct Logger : IDisposable {
-		void IDisposable.Dispose () {
-			Impl = null;
-		}
+	internal partial class Logger {
+		private object Impl;
 
 
 

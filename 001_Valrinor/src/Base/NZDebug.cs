@@ -12,7 +12,7 @@ namespace Valrinor.Base
 	/// プラグインがDLLとして公開された場合はUnityフレームワークの知識なしで利用されるため、
 	/// 汎用のSystem.Diag名前空間も取り込んだ新しいログクラスを用意する
 	/// </summary>
-	public class NZDebug : NZSingleton<NZDebug>
+	public partial class NZDebug : NZSingleton<NZDebug>
 	{
 		public enum LogLevel
 		{

@@ -3,7 +3,7 @@ using Valrinor.Base;
 
 namespace Valrinor.Internal
 {
-	internal class Logger : IDisposable
+	internal partial class Logger : IDisposable
 	{
 		private string klassName;
 		private string methodName;

@@ -68,7 +68,7 @@ namespace Valrinor.SDK
         {
             Async.EnsureWorkerThread();
 
-            return _SaveCustomProperty(key, value, callback: null).Acquire(acquireAsync: true);
+            return _SaveCustomProperty(key, value, callback: null).Acquire(true);
         }
 
         public void SaveCustomProperty(string key, string value, Action<NZResult> callback)
@@ -108,7 +108,7 @@ namespace Valrinor.SDK
         {
             Async.EnsureWorkerThread();
 
-            return _SaveCustomProperties(properties, callback: null).Acquire(acquireAsync: true);
+            return _SaveCustomProperties(properties, callback: null).Acquire(true);
         }
 
         public void SaveCustomProperties(

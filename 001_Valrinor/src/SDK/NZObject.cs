@@ -31,7 +31,7 @@ namespace Valrinor.SDK {
 			this._dic = new Dictionary<K,T>();
 		}
 
-		protected NZObject (IDictionary<K,T> dic)
+		protected internal NZObject (IDictionary<K,T> dic)
 		{
 			
 			this._dic = new Dictionary<K, T>(dic);
@@ -42,9 +42,9 @@ namespace Valrinor.SDK {
 			this._dic = new Dictionary<K, T>(capacity);
 		}
 
-		public IDictionary<K,T> AsDictionary()
+		public Dictionary<K,T> AsDictionary()
 		{
-			return this;
+			return (Dictionary<K,T>)this._dic;
 		}
 
 		#region IDictionary<K,T> implementation

@@ -4,9 +4,9 @@ using Valrinor.Base;
 
 namespace Valrinor.SDK
 {
-    internal static class NZObjectExt
+    public static partial class NZObjectExt
     {
-        public static TReturn GetValueOrDefault<TKey, TReturn>(this NZObject<TKey, object> dictionary, TKey key, TReturn defaultValue)
+        public static TReturn GetValueOrDefault<TKey, TReturn>(this NZObject<TKey, object> dictionary, TKey key, TReturn defaultValue = default)
         {
             if (typeof(TReturn).IsEnum)
             {

@@ -7,6 +7,10 @@ using MiniJSON;
 
 namespace Valrinor.SDK {
 	public static partial class NZObjectExt {
+		public static class LIMIT {
+			public enum INT { UNDEFINED_ }
+		}
+
 		private static T convertAs<T> (object value)
 		{
 			try{

@@ -78,7 +78,7 @@ namespace Valrinor.SDK
                             return null;
 
                     }
-                    , callbacks: callback
+                    , null, callback
                 );
             }
         }

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using MiniJSON;
 using Valrinor.Base;
 using Valrinor.SDK.Internal;
-using Valrinor.SDK.Internal.InterfaceObjects;
 using Valrinor.SDK.Internal.IDP;
 using Valrinor.Internal;
 using UnityEngine;

@@ -60,11 +60,11 @@ namespace Valrinor.SDK.Internal
         }
 
         public static Future<NZResult<T>> Request<T>(string uri,
-            Func<Dictionary<string, object>> initializer,
-            Func<int, string, Dictionary<string, object>, T> responseHandler,
-            Action<NZResult> exceptionHandler)
+            Func<Dictionary<string, object>> requestContentsGenerator,
+            Func<int, string, Dictionary<string, object>, T> requestResultCallback,
+            Action<NZResult> exceptionHandler = null)
         {
-            return RequestAsync(uri, initializer, responseHandler, exceptionHandler, null);
+            return RequestAsync(uri, requestContentsGenerator, requestResultCallback, exceptionHandler, null);
         }
 
         public static Future<NZResult<T>> RequestAsync<T>(string uri,
@@ -114,7 +114,7 @@ namespace Valrinor.SDK.Internal
 
         public static Future<NZResult> Request(string uri,
             Func<Dictionary<string, object>> initializer,
-            Action<NZResult> exceptionHandler)
+            Action<NZResult> exceptionHandler = null)
         {
             return RequestAsync(uri, initializer, null, exceptionHandler, null);
         }
@@ -130,7 +130,7 @@ namespace Valrinor.SDK.Internal
         public static Future<NZResult> Request(string uri,
             Func<Dictionary<string, object>> initializer,
             Action<int, string> responseHandler,
-            Action<NZResult> exceptionHandler)
+            Action<NZResult> exceptionHandler = null)
         {
             return RequestAsync(uri, initializer, responseHandler, exceptionHandler, null);
         }

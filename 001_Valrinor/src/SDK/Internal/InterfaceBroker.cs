@@ -27,9 +27,11 @@ namespace Valrinor.SDK.Internal
                     }
                     break;
                 // ios
+#if UNITY_IOS && ! UNITY_EDITOR_WIN
                 case RuntimePlatform.IPhonePlayer:
                     impl = InterfaceBrokerIos.Create();
                     break;
+#endif
                 case RuntimePlatform.WindowsEditor:
                     if (Editor.NZSharedData.UseSimulation)
                     {

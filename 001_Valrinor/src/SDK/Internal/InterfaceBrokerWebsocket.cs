@@ -52,7 +52,7 @@ namespace Valrinor.SDK.Internal
 				websocketPort = UnityEngine.Random.Range (10000, 42000);
 				NZDebug.Verbose (	"InterfaceBrokerWebSocket::SetupServer - PORT " + websocketPort + ", RETRY " + retryCount);
 				
-				Valrinor.Base.WebSocketSharp.Server.WebSocketServer wssv = new Base.WebSocketSharp.Server.WebSocketServer (websocketPort);
+				WebSocketSharp.Server.WebSocketServer wssv = new WebSocketSharp.Server.WebSocketServer (websocketPort);
 				try {
 					wssv.Start ();
 				} catch (System.Net.Sockets.SocketException e) {

@@ -37,7 +37,7 @@ namespace Valrinor.SDK.Mock
             NZDebug.Debug("NZMock::Register : " + uri);
             mocks[uri] = () => {
                 NZResult<object> result = new NZResult<object>();
-                result.content = value;
+                result.content = value();
                 return result;
             };
         }
