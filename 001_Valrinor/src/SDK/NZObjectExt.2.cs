@@ -43,9 +43,9 @@ namespace Valrinor.SDK
         public static TReturn GetEnumValueOrDefault<TKey, TReturn>(this NZObject<TKey, object> dictionary, TKey key, TReturn defaultValue)
         {
             string v = GetValueOrDefault<TKey, string>(dictionary, key, string.Empty);
-            foreach (TReturn e in Enum.GetValues(typeof(TReturn)))
+            foreach (string e in Enum.GetNames(typeof(TReturn)))
             {
-                if (e.ToString().ToLower() == v.ToLower()) return e;
+                if (e.ToLower() == v.ToLower()) return (TReturn)Enum.Parse(typeof(TReturn), e);
             }
             return defaultValue;
         }

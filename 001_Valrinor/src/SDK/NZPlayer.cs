@@ -83,8 +83,8 @@ namespace Valrinor.SDK
 
                             if (code == NZResult.NZResultCode.Success)
                             {
-                                foreach (var dic in
-                                         (Dictionary<string, object>[])contents["players"])
+                                foreach (Dictionary<string, object> dic in
+                                         (object[])contents["players"])
                                 {
                                     players.Add(new NZPlayer(dic));
                                 }
