@@ -43,6 +43,11 @@ namespace UnityEngine
                 texts.Enqueue(text);
         }
 
+        internal static bool pending
+        {
+            get { lock (sync) return clicks.Count > 0 || texts.Count > 0; }
+        }
+
         internal static void Draw(string line)
         {
             pass.AppendLine(line);

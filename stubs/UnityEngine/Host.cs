@@ -95,6 +95,12 @@ namespace UnityEngine
             GUILayout.QueueText(text);
         }
 
+        /// <summary>Whether a queued click or text waits for the GUI to take it.</summary>
+        public static bool pendingInput
+        {
+            get { return GUILayout.pending; }
+        }
+
         /// <summary>What the last OnGUI pass drew, as text.</summary>
         public static string screen
         {

@@ -108,6 +108,7 @@ namespace ValrinorImpl.SDK
             get { return string.Equals(GetValueOrDefault("applyType", ""), "show", StringComparison.OrdinalIgnoreCase) ? NZPromotionApplyType.NZPromotionApplyTypeView : NZPromotionApplyType.NZPromotionApplyTypeNone; }
         }
 
+        [ResponseId("promotions")]
         public static void LoadPromotions(NZPromotionType type, Action<NZResult, List<NZPromotion>> callback)
         {
             NZCore.instance.asyncManager.RunAsync(() => callback(new NZResult(200), startingPromotions.ToList()));

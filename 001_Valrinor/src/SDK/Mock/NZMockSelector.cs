@@ -59,9 +59,9 @@ namespace Valrinor.SDK.Mock
             get {
                 string name = this.property.Name;
                 if (name.StartsWith("is"))
-                    return "Valrinor://" + typeof(T).Name + "." + name;
+                    return "Valrinor://" + typeof(T).Name.Substring(2) + "." + name;
                 else
-                    return "Valrinor://" + typeof(T).Name + ".get" + name.Substring(0, 1).ToUpper() + name.Substring(1);
+                    return "Valrinor://" + typeof(T).Name.Substring(2) + ".get" + name.Substring(0, 1).ToUpper() + name.Substring(1);
             }
         }
 
