@@ -10,6 +10,7 @@ namespace Valrinor.Tests
         public J21_MockTests()
         {
             Sdk.Native();
+            UnityEngine.PlayerPrefs.SetString("NZ_KakaoMockup_me", "{\"nickname\": \"Ryan\"}");
         }
 
         [Fact]
