@@ -126,6 +126,7 @@ namespace Valrinor.Base.Pathfinding.Serialization.JsonFx
 
     public class JsonWriter
     {
+        static readonly JsonSerializerOptions strings = new JsonSerializerOptions { Encoder = System.Text.Encodings.Web.JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
         readonly StringBuilder output;
         readonly JsonWriterSettings settings;
 
@@ -148,16 +149,16 @@ namespace Valrinor.Base.Pathfinding.Serialization.JsonFx
                     output.Append("null");
                     return;
                 case string text:
-                    output.Append(JsonSerializer.Serialize(text));
+                    output.Append(JsonSerializer.Serialize(text, strings));
                     return;
                 case bool flag:
                     output.Append(flag ? "true" : "false");
                     return;
                 case Enum member:
-                    output.Append(JsonSerializer.Serialize(member.ToString()));
+                    output.Append(JsonSerializer.Serialize(member.ToString(), strings));
                     return;
                 case char character:
-                    output.Append(JsonSerializer.Serialize(character.ToString()));
+                    output.Append(JsonSerializer.Serialize(character.ToString(), strings));
                     return;
                 case IFormattable number when value.GetType().IsPrimitive || value is decimal:
                     output.Append(number.ToString(value is double || value is float ? "R" : null, CultureInfo.InvariantCulture));
@@ -197,7 +198,7 @@ namespace Valrinor.Base.Pathfinding.Serialization.JsonFx
             {
                 output.Append(first ? "" : ",");
                 NewLine(depth + 1);
-                output.Append(JsonSerializer.Serialize(member.Key)).Append(settings.PrettyPrint ? ": " : ":");
+                output.Append(JsonSerializer.Serialize(member.Key, strings)).Append(settings.PrettyPrint ? ": " : ":");
                 Write(member.Value, depth + 1);
                 first = false;
             }
