@@ -9,6 +9,11 @@ namespace Valrinor.Tests
 {
     public class J23_BaseUtilityTests
     {
+        public J23_BaseUtilityTests()
+        {
+            Sdk.Simulation();
+        }
+
         public class Settings
         {
             public string name;
