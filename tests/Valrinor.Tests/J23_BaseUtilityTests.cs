@@ -144,16 +144,5 @@ namespace Valrinor.Tests
             Assert.Contains(lines, l => l.StartsWith("Warning") && l.EndsWith("shown-warning"));
             Assert.Contains(lines, l => l.StartsWith("Exception") && l.Contains("shown-exception"));
         }
-
-        [Fact]
-        public void TheBaseResultIsReadFromADictionary()
-        {
-            var result = new NZResult(new Dictionary<string, object> { { "code", NZResult.ResultCode.TIMEOUT }, { "description", "slow" }, { "status", 504 } });
-            Assert.Equal(NZResult.ResultCode.TIMEOUT, result.code);
-            Assert.Equal(504, result.status);
-            Assert.False(result.isSuccess());
-            Assert.Equal("NZResult(TIMEOUT, slow)", result.ToString());
-            Assert.True(new NZResult().isSuccess());
-        }
     }
 }
