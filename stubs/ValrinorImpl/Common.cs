@@ -1,7 +1,6 @@
 // Stand-in for the maker's ValrinorImpl plugin (ValrinorImpl.dll, outside code): its logging and JSON helpers.
 using System;
 using System.Collections.Generic;
-using System.Text;
 using Valrinor.Base.Pathfinding.Serialization.JsonFx;
 using ValrinorImpl.Internal;
 
@@ -27,9 +26,7 @@ namespace ValrinorImpl.Common
 
         public static string ObjectToJson(object obj)
         {
-            var output = new StringBuilder();
-            new JsonWriter(output, new JsonWriterSettings()).Write(obj);
-            return output.ToString();
+            return MiniJSON.Json.Serialize(obj);
         }
     }
 }
