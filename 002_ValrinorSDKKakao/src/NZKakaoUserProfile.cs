@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Valrinor.Internal;
 using Valrinor.SDK.Internal;
 
@@ -35,7 +36,7 @@ namespace Valrinor.SDK.Kakao
         public int remainingGroupMsgCount { get { return this.GetValueOrDefault<string, int>(keyRemainingGroupMsgCount, 0); } }
 
         private static readonly string keyProperties = "properties";
-        public Dictionary<string, string> properties { get { return this.GetValueOrDefault<string, Dictionary<string, string>>(keyProperties, null); } }
+        public Dictionary<string, string> properties { get { var dic = this.GetValueOrDefault<string, Dictionary<string, object>>(keyProperties, null); return dic == null ? null : dic.ToDictionary(x => x.Key, x => System.Convert.ToString(x.Value)); } }
 
         private static readonly string keyMsgBlocked = "msgBlocked";
         public bool isMsgBlocked { get { return this.GetValueOrDefault<string, bool>(keyMsgBlocked, false); } }

@@ -11,7 +11,21 @@ namespace UnityEngine
     {
         static readonly List<Component> live = new List<Component>();
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
+        static readonly Queue<Action> posted = new Queue<Action>();
+        static int mainThread;
         static bool quitting;
+
+        internal static bool isMainThread
+        {
+            get { return Thread.CurrentThread.ManagedThreadId == mainThread; }
+        }
+
+        /// <summary>Runs the action on the main thread at the start of a coming frame (the device's UnitySendMessage).</summary>
+        internal static void Post(Action action)
+        {
+            lock (posted)
+                posted.Enqueue(action);
+        }
 
         internal static void Add(Component component)
         {
@@ -37,9 +51,19 @@ namespace UnityEngine
                 return live.ToArray();
         }
 
-        /// <summary>One frame: Start (once), Update, the coroutines that may go on, then the OnGUI pass.</summary>
+        /// <summary>One frame: the posted messages, Start (once), Update, the coroutines that may go on, then the OnGUI pass.</summary>
         public static void Frame()
         {
+            mainThread = Thread.CurrentThread.ManagedThreadId;
+            Action[] messages;
+            lock (posted)
+            {
+                messages = posted.ToArray();
+                posted.Clear();
+            }
+            foreach (var message in messages)
+                message();
+
             var components = Components();
             foreach (var component in components.Where(c => !c.started))
             {

@@ -97,16 +97,16 @@ namespace UnityEngine
         internal bool started;
 
         // Calls a message method (Awake, Update, OnGUI...) declared anywhere below Component, private ones too.
-        internal bool Send(string message)
+        internal bool Send(string message, params object[] args)
         {
             for (var type = GetType(); type != typeof(Component); type = type.BaseType)
             {
-                var method = type.GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
+                var method = type.GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.GetTypeArray(args), null);
                 if (method == null)
                     continue;
                 try
                 {
-                    method.Invoke(this, null);
+                    method.Invoke(this, args);
                 }
                 catch (TargetInvocationException e)
                 {

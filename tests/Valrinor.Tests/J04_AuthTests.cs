@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Valrinor.SDK;
 using Valrinor.SDK.IDP;
+using Valrinor.SDK.Internal.IDP;
 using Xunit;
 
 namespace Valrinor.Tests
@@ -66,9 +67,8 @@ namespace Valrinor.Tests
                 Assert.Equal("facebook", PlayerPrefs.GetString("NZ_LastIdpCode", null));
                 Assert.NotNull(NZAuth.unityAccount);
 
-                int logouts = Facebook.logouts;
                 Assert.Equal(200, Sdk.Worker(() => NZAuth.Logout()).code);
-                Assert.Equal(logouts + 1, Facebook.logouts);
+                Assert.NotNull(Sdk.Sent("Valrinor://Auth.unauthorize"));
                 Assert.Null(NZAuth.unityAccount);
                 Assert.Null(PlayerPrefs.GetString("NZ_LastIdpCode", null));
 
@@ -94,9 +94,8 @@ namespace Valrinor.Tests
             Sdk.Answer("Valrinor://Auth.authorize", "[401, \"Auth failure\", {}]");
             try
             {
-                int logouts = Facebook.logouts;
                 Assert.Equal(401, Sdk.Wait<NZResult>(done => NZAuth.Login("facebook", done)).code);
-                Assert.Equal(logouts + 1, Facebook.logouts);
+                Assert.False(IntegratedIDProvider.Create(NZIdpAccount.NZIdpCode.Facebook).isAuthorized);
                 Assert.Null(NZAuth.unityAccount);
             }
             finally

@@ -57,6 +57,11 @@ namespace Valrinor.Tests
 
             Sdk.Answer("Valrinor://Promotion.loadPromotions", "[200, \"Success\", {\"promotions\": []}]");
             Assert.Empty(Sdk.Worker(() => NZPromotion.LoadPromotions(NZPromotion.NZPromotionType.Starting)).content);
+
+            Sdk.Answer("Valrinor://Promotion.loadPromotions", "[503, \"ServiceUnavailable\", {}]");
+            var failed = Sdk.Worker(() => NZPromotion.LoadPromotions(NZPromotion.NZPromotionType.Starting));
+            Assert.Equal(503, failed.code);
+            Assert.Empty(failed.content);
         }
     }
 }

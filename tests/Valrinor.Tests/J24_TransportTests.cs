@@ -1,9 +1,11 @@
 using System;
 using System.Collections.Generic;
+using System.Threading.Tasks;
 using Valrinor.Base;
 using Valrinor.SDK;
 using Valrinor.SDK.Internal;
 using Valrinor.SDK.Internal.Broker;
+using Device = com.drararen.valrinor.broker.InterfaceBrokerManager;
 using Xunit;
 using NZResult = Valrinor.SDK.NZResult;
 
@@ -14,31 +16,6 @@ namespace Valrinor.Tests
         public J24_TransportTests()
         {
             Sdk.Simulation();
-        }
-
-        class DevicePool : RequestPool
-        {
-            public readonly List<string> sent = new List<string>();
-
-            public override void OnRequest(NZRawRequest request)
-            {
-                sent.Add(request.BuildForProtocolV2());
-            }
-
-            public override NZRawResult OnResponse(string response)
-            {
-                return NZRawResult.CreateFromProtocolV2(response);
-            }
-        }
-
-        class Receiver : INotifiable
-        {
-            public string received;
-
-            public void OnResponse(string response)
-            {
-                received = response;
-            }
         }
 
         [Fact]
@@ -76,28 +53,6 @@ namespace Valrinor.Tests
         }
 
         [Fact]
-        public void TheRequestPoolAnswersEachRequestByItsTxNo()
-        {
-            var pool = new DevicePool();
-            var first = new NZRawRequest { scheme = "Valrinor://A.a" };
-            var second = new NZRawRequest { scheme = "Valrinor://B.b" };
-            var answers = new List<string>();
-            var delivered = new List<bool>();
-            pool.Request(first, r => { lock (answers) { answers.Add("first " + r.content["n"]); delivered.Add(NZAsyncManager.isMainThread); } });
-            pool.Request(second, r => { lock (answers) { answers.Add("second " + r.content["n"]); delivered.Add(NZAsyncManager.isMainThread); } });
-            Assert.Equal(2, pool.sent.Count);
-
-            pool.ProcessResponse("[\"Valrinor://B.b\", {\"txNo\": " + second.txNo + "}, {\"status\": 200, \"desc\": \"\", \"content\": {\"n\": 2}}]");
-            pool.ProcessResponse("[\"Valrinor://C.c\", {\"txNo\": " + (first.txNo ^ second.txNo ^ 1) + "}, {\"status\": 200, \"desc\": \"\", \"content\": {\"n\": 9}}]");
-            pool.ProcessResponse("[\"Valrinor://A.a\", {\"txNo\": " + first.txNo + "}, {\"status\": 200, \"desc\": \"\", \"content\": {\"n\": 1}}]");
-            pool.ProcessResponse("[\"Valrinor://A.a\", {\"txNo\": " + first.txNo + "}, {\"status\": 200, \"desc\": \"\", \"content\": {\"n\": 3}}]");
-            Sdk.Until(() => { lock (answers) return answers.Count == 2; });
-            Sdk.OnMain(() => { });
-            Assert.Equal(new[] { "second 2", "first 1" }, answers);
-            Assert.Equal(new[] { true, true }, delivered);
-        }
-
-        [Fact]
         public void NotificationsReachTheirHandlerOnTheMainThread()
         {
             var lines = new List<string>();
@@ -117,28 +72,43 @@ namespace Valrinor.Tests
         }
 
         [Fact]
-        public void TheDevicesAnswerIsHandedToTheReceiver()
+        public void OnAndroidRequestsAndNoticesGoThroughTheDevice()
         {
-            var lines = new List<string>();
-            UnityEngine.Application.RegisterLogCallback((condition, stackTrace, type) => { lock (lines) lines.Add(condition); });
-            var sdk = UnityEngine.Object.FindObjectOfType<NZApplication>();
-            var receiver = new Receiver();
-            var previous = InterfaceBroker.notifyReceiver;
+            Sdk.Android();
+            Device.Answer("Valrinor://Application.start", "[200, \"Success\", {\"isAuthorized\": true}]");
+            Device.Answer("Valrinor://Leaderboard.loadMyRanking", "[200, \"Success\", {\"seasonSeq\": 4, \"totalPlayerCount\": 300, \"rankingInfo\": {\"rank\": 2}}]");
+            Device.Answer("Valrinor://Application.getSdkVersion", "[200, \"Success\", {\"sdkVersion\": \"4.2.0\"}]");
             try
             {
-                InterfaceBroker.notifyReceiver = receiver;
-                sdk.OnResponse("[\"answer\"]");
-                Assert.Equal("[\"answer\"]", receiver.received);
-                sdk.OnResponseV1("[\"v1\"]");
-                Assert.Equal("[\"v1\"]", receiver.received);
+                // Callback forms: V2 through the pool, each answer matched to its request by txNo and handed back
+                // through NZSdk.OnResponse, on the main thread.
+                var ranking = new TaskCompletionSource<NZResult<NZLeaderboard.NZMyRankingResponse>>();
+                var start = Sdk.Wait<NZResult<bool>>(done => {
+                    NZApplication.Start(done);
+                    NZLeaderboard.LoadMyRanking("weekly", r => ranking.SetResult(r));
+                });
+                Assert.True(start.content);
+                Assert.True(ranking.Task.Wait(10000), "timed out");
+                Assert.Equal(4, ranking.Task.Result.content.seasonSeq);
 
-                InterfaceBroker.notifyReceiver = null;
-                sdk.OnResponse("[\"nobody\"]");
-                Assert.Contains(lines, l => l.Contains("NotifyReceiver -> null : [\"nobody\"]"));
+                // A blocking form on a worker thread goes through the pool too, the thread attached for the call and then detached.
+                var mine = Sdk.Worker(() => Tuple.Create(NZLeaderboard.LoadMyRanking("weekly"), DynamicAndroidJavaClass.isJNISafeThread));
+                Assert.Equal(2, mine.Item1.content.rankingInfo.ranking);
+                Assert.False(mine.Item2);
+                // A blocking form on the main thread: V1 through InterfaceBrokerAndroid, answered at once.
+                Assert.Equal("4.2.0", Sdk.OnMain(() => NZApplication.sdkVersion));
+
+                var got = new List<string>();
+                Action<string, Dictionary<string, object>> listener = (uri, message) => got.Add(uri + " " + message["text"]);
+                NZGameServer.RegisterGameServerMessageListener(listener);
+                Device.Notify("Noti://GameServer.notifyGameServerMessage", "{\"uri\": \"/chat\", \"message\": {\"text\": \"hi\"}}");
+                Sdk.Until(() => got.Count == 1);
+                Assert.Equal("/chat hi", got[0]);
+                NZGameServer.UnregisterGameServerMessageListener(listener);
             }
             finally
             {
-                InterfaceBroker.notifyReceiver = previous;
+                Sdk.Simulation();
             }
         }
     }

@@ -14,7 +14,7 @@ namespace Valrinor.Tests
         [Fact]
         public void TheUserAndTalkProfilesAreRead()
         {
-            Sdk.Answer("Valrinor://KakaoGameAPI.requestMe", "[200, \"Success\", {\"userProfile\": {\"id\": 5000000001, \"uuid\": \"u-1\", \"serviceUserId\": 77, \"nickname\": \"Ryan\", \"profileImagePath\": \"p.png\", \"thumbnailImagePath\": \"t.png\", \"remainingInviteCount\": 20, \"remainingGroupMsgCount\": 3, \"msgBlocked\": true}}]");
+            Sdk.Answer("Valrinor://KakaoGameAPI.requestMe", "[200, \"Success\", {\"userProfile\": {\"id\": 5000000001, \"uuid\": \"u-1\", \"serviceUserId\": 77, \"nickname\": \"Ryan\", \"profileImagePath\": \"p.png\", \"thumbnailImagePath\": \"t.png\", \"remainingInviteCount\": 20, \"remainingGroupMsgCount\": 3, \"msgBlocked\": true, \"properties\": {\"level\": \"12\", \"guild\": \"Moonlight\"}}}]");
             var me = Sdk.Worker(() => NZKakaoGameAPI.RequestMe()).content;
             Assert.Equal(5000000001L, me.id);
             Assert.Equal("u-1", me.uuid);
@@ -25,6 +25,8 @@ namespace Valrinor.Tests
             Assert.Equal(20, me.remainingInviteCount);
             Assert.Equal(3, me.remainingGroupMsgCount);
             Assert.True(me.isMsgBlocked);
+            Assert.Equal("Moonlight", me.properties["guild"]);
+            Assert.Equal("12", me.properties["level"]);
             Assert.Equal("Ryan", Sdk.Wait<NZResult<NZKakaoUserProfile>>(done => NZKakaoGameAPI.RequestMe(done)).content.nickname);
             Assert.Equal("u-1", Sdk.Wait<NZKakaoUserProfile>(done => NZKakaoGameAPI.RequestMe((NZResult r, NZKakaoUserProfile p) => done(p))).uuid);
 

@@ -24,6 +24,7 @@ namespace Valrinor.Tests
         static readonly ConcurrentQueue<Action> mainActions = new ConcurrentQueue<Action>();
         static readonly object started = new object();
         static bool sdkStarted;
+        static InterfaceBrokerAsync android; // created once: InterfaceBrokerAndroid can be initialized only once
         public static int mainThreadId;
         public static int quits;
 
@@ -70,6 +71,12 @@ namespace Valrinor.Tests
             Begin(RuntimePlatform.LinuxPlayer);
         }
 
+        /// <summary>The SDK on a phone: InterfaceBrokerAsync over the device stand-in behind Unity's Java bridge.</summary>
+        public static void Android()
+        {
+            Begin(RuntimePlatform.Android);
+        }
+
         static void Begin(RuntimePlatform platform)
         {
             lock (started)
@@ -79,9 +86,12 @@ namespace Valrinor.Tests
                     OnMain(() => NZApplication.Initialize());
                 sdkStarted = true;
                 Application.platform = platform;
-                bool native = platform != RuntimePlatform.WindowsEditor;
-                if (native != (InterfaceBroker.impl is InterfaceBrokerNative))
+                var broker = platform == RuntimePlatform.WindowsEditor ? typeof(Recorder) : platform == RuntimePlatform.Android ? typeof(InterfaceBrokerAsync) : typeof(InterfaceBrokerNative);
+                if (platform == RuntimePlatform.Android && android != null)
+                    InterfaceBroker.notifyReceiver = (INotifiable)(InterfaceBroker.impl = android);
+                else if (InterfaceBroker.impl.GetType() != broker)
                     OnMain(() => InterfaceBroker.Initialize());
+                android = InterfaceBroker.impl as InterfaceBrokerAsync ?? android;
                 Recorder.requests.Clear();
             }
         }

@@ -148,9 +148,9 @@ namespace Valrinor.SDK {
 				Func<int, string, Dictionary<string, object>, List<NZPromotion>> converter = 
 					(code, description, contents) => {
 						List<NZPromotion> tempList = new List<NZPromotion>();
-						NZDebug.Verbose(contents["promotions"].GetType().Name);
 						if (code == NZResult.NZResultCode.Success && ((object[])contents["promotions"]).Length > 0)
 						{
+							NZDebug.Verbose(contents["promotions"].GetType().Name);
 							foreach (Dictionary<string, object> dicNZPromotion in ((object[])contents["promotions"])) {
 								tempList.Add(new NZPromotion(dicNZPromotion));
 							}
