@@ -25,7 +25,7 @@ namespace LorraVio.SDK
 
 				foreach (var notice in NZInfodesk.currentInfodesk.notices)
 				{
-					noticeMessage = notice.message + "\r\n" + notice.link + "\r\n\r\n";
+					noticeMessage += notice.message + "\r\n" + notice.link + "\r\n\r\n";
 				}
 
 				scroll = GUILayout.BeginScrollView(scroll, GUILayout.MaxHeight(Screen.height - 300));

@@ -32,9 +32,9 @@ namespace LorraVio.SDK
 
 		private void BuildSubitems()
 		{
+			var x = this[keyChatInfoList] as Dictionary<string, object>[];
 			chatInfoList = new List<NZKakaoChatInfo>();
 
-			var x = this[keyChatInfoList] as Dictionary<string, object>[];
 			foreach (var d in x)
 			{
 				this.chatInfoList.Add(new NZKakaoChatInfo(d));

@@ -14,6 +14,12 @@ namespace LorraVio.SDK
 
             NZKakaoGameAPI.RequestRegisteredFriends(0, 10, (result, friends) =>
             {
+                if (!result.isSuccess || friends == null)
+                {
+                    callback(result, response);
+                    return;
+                }
+
                 int rank = 1;
                 foreach (var friend in friends.friendInfoList)
                 {
@@ -37,6 +43,12 @@ namespace LorraVio.SDK
 
             NZKakaoGameAPI.RequestRegisteredFriends(0, 10, (result, friends) =>
             {
+                if (!result.isSuccess || friends == null)
+                {
+                    callback(result, response);
+                    return;
+                }
+
                 int rank = 1;
                 foreach (var friend in friends.friendInfoList)
                 {

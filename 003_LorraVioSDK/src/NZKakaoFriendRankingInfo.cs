@@ -22,7 +22,7 @@ namespace LorraVio.SDK
 
         void BuildSubitems(Dictionary<string, object> dic)
         {
-			_friendInfo = new NZKakaoFriendInfo(dic[keyFriendInfo] as Dictionary<string, object>);
+			friendInfo = new NZKakaoFriendInfo(dic[keyFriendInfo] as Dictionary<string, object>);
         }
 
 		static readonly string keyFriendInfo = "friendInfo";

@@ -32,9 +32,9 @@ namespace LorraVio.SDK
 
 		private void BuildSubitems()
 		{
+			var x = this[keyFriendInfoList] as Dictionary<string, object>[];
 			friendInfoList = new List<NZKakaoFriendInfo>();
 
-			var x = this[keyFriendInfoList] as Dictionary<string, object>[];
 			foreach (var d in x)
 			{
 				this.friendInfoList.Add(new NZKakaoFriendInfo(d));

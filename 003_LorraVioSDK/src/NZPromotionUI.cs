@@ -72,6 +72,7 @@ namespace LorraVio.SDK
 
 			private void LoadNext() {
 				// update render
+				Destroy (_image);
 				_image = null;
 
 				var promotion = promotions [_cursor];
@@ -85,6 +86,7 @@ namespace LorraVio.SDK
 			}
 
 			private void Close() {
+				Destroy (_image);
 				callback ();
 				Destroy (gameObject);
 			}
@@ -93,9 +95,10 @@ namespace LorraVio.SDK
 			{
 				WWW www = new WWW (url);
 				yield return www;
-				if (www.error == null) {
+				if (www.error == null && url == promotions [_cursor].landscapeImageUrl) {
 					_image = www.texture;
 				}
+				www.Dispose ();
 			}
 
 			void OnGUI()
@@ -144,6 +147,7 @@ namespace LorraVio.SDK
 				if (www.error == null) {
 					_image = www.texture;
 				}
+				www.Dispose ();
 			}
 
 			void OnGUI()
@@ -162,6 +166,7 @@ namespace LorraVio.SDK
 				if (GUILayout.Button("OK"))
 				{
 					callback();
+					Destroy (_image);
 					Destroy (gameObject);
 					if (Application.isEditor) {
 						Debug.Break ();
@@ -172,6 +177,7 @@ namespace LorraVio.SDK
 				if (GUILayout.Button("Cancel"))
 				{
 					callback();
+					Destroy (_image);
 					Destroy (gameObject);
 				}
 				GUILayout.EndHorizontal();

@@ -77,9 +77,9 @@ namespace UnityEngine
         }
     }
 
-    public class WWW
+    public class WWW : IDisposable
     {
-        readonly byte[] bytes;
+        byte[] bytes;
 
         public WWW(string url)
         {
@@ -99,6 +99,12 @@ namespace UnityEngine
         public Texture2D texture
         {
             get { return bytes == null ? null : new Texture2D(bytes); }
+        }
+
+        /// <summary>Releases the loaded bytes.</summary>
+        public void Dispose()
+        {
+            bytes = null;
         }
     }
 }

@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.Threading;
 using Valrinor.SDK;
 using Valrinor.SDK.IDP;
 using Xunit;
@@ -30,6 +32,16 @@ namespace Valrinor.Tests
             Assert.True(Sdk.Worker(() => NZApplication.RequestPermission("camera")).content);
             Assert.Equal("camera", Sdk.Sent("Valrinor://Application.requestPermission")["permission"]);
             Assert.True(Sdk.Wait<NZResult<bool>>(done => NZApplication.RequestPermission("camera", done)).content);
+        }
+
+        [Fact]
+        public void AFaultyTaskEndsAloneAndTheNextOneRuns()
+        {
+            var manager = new Valrinor.Base.NZAsyncManager();
+            var next = new ManualResetEventSlim();
+            manager.RunAsync(() => throw new InvalidOperationException("task fault"));
+            manager.RunAsync(() => next.Set());
+            Assert.True(next.Wait(10000));
         }
 
         [Fact]

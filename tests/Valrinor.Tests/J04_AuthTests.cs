@@ -103,6 +103,21 @@ namespace Valrinor.Tests
                 Sdk.Answer("Valrinor://Auth.authorize", "[200, \"Success\", {}]");
                 PlayerPrefs.DeleteKey("NZ_LastIdpCode");
             }
+
+            Assert.Equal(200, Sdk.Worker(() => NZAuth.Login("facebook")).code);
+            var account = NZAuth.unityAccount;
+            try
+            {
+                Facebook.accepts = false;
+                Assert.Equal(NZResult.NZResultCode.UserCanceled, Sdk.Wait<NZResult>(done => NZAuth.Connect("facebook", done)).code);
+                Assert.Same(account, NZAuth.unityAccount);
+            }
+            finally
+            {
+                Facebook.accepts = true;
+                NZAuth.unityAccount = null;
+                PlayerPrefs.DeleteKey("NZ_LastIdpCode");
+            }
         }
     }
 }

@@ -35,7 +35,7 @@ namespace Valrinor.Tests
         }
 
         [Fact]
-        public void EmptyNoticesDefaultsAndAFailedAnswer()
+        public void EmptyOrMissingNoticesDefaultsAndAFailedAnswer()
         {
             Sdk.Answer("Valrinor://Infodesk.getCurrentInfodesk", "[200, \"Success\", {\"infodesk\": {\"appVerStatus\": \"noNeedToUpdate\", \"notices\": []}}]");
             var infodesk = NZInfodesk.currentInfodesk;
@@ -43,6 +43,11 @@ namespace Valrinor.Tests
             Assert.Equal(NZInfodesk.NZInfodeskAppUpdateStatus.Latest, infodesk.appUpdateStatus);
             Assert.Equal(NZInfodesk.NZInfodeskAppServiceStatus.Open, infodesk.appServiceStatus);
             Assert.Equal("0.0.0", infodesk.appLatestVersion);
+
+            Sdk.Answer("Valrinor://Infodesk.getCurrentInfodesk", "[200, \"Success\", {\"infodesk\": {\"verRecent\": \"3.2.0\"}}]");
+            Assert.Empty(NZInfodesk.currentInfodesk.notices);
+            Sdk.Answer("Valrinor://Infodesk.getCurrentInfodesk", "[200, \"Success\", {\"infodesk\": {\"notices\": null, \"appOption\": null}}]");
+            Assert.Empty(NZInfodesk.currentInfodesk.notices);
 
             Sdk.Answer("Valrinor://Infodesk.getCurrentInfodesk", "[503, \"Unavailable\", {}]");
             Assert.Null(NZInfodesk.currentInfodesk);

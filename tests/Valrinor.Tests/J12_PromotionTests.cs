@@ -63,5 +63,16 @@ namespace Valrinor.Tests
             Assert.Equal(503, failed.code);
             Assert.Empty(failed.content);
         }
+
+        [Fact]
+        public void FieldsReadLongNumbersAsIntsAndNullsAsTheirDefaults()
+        {
+            Assert.Equal(7, new NZPromotion(new Dictionary<string, object> { { "seq", 7L } }).sequence);
+
+            Sdk.Answer("Valrinor://Promotion.loadEndingPromotion", "[200, \"Success\", {\"promotion\": {\"seq\": null, \"applyType\": null}}]");
+            var promotion = Sdk.Worker(() => NZPromotion.LoadEndingPromotion()).content;
+            Assert.Equal(-1, promotion.sequence);
+            Assert.Equal(NZPromotion.NZPromotionApplyType.None, promotion.applyType);
+        }
     }
 }

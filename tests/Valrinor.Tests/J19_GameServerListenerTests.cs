@@ -32,6 +32,14 @@ namespace Valrinor.Tests
             Sdk.Until(() => second.Count == 2);
             Assert.Single(first);
             NZGameServer.UnregisterGameServerMessageListener(two);
+            Action<string, Dictionary<string, object>> once = null;
+            once = (uri, message) => { NZGameServer.UnregisterGameServerMessageListener(once); first.Add(uri); };
+            NZGameServer.RegisterGameServerMessageListener(once);
+            NZGameServer.RegisterGameServerMessageListener(two);
+            Server.SendMessage("/chat", new Dictionary<string, object> { { "text", "again" } });
+            Sdk.Until(() => second.Count == 3);
+            Assert.Equal(2, first.Count);
+            NZGameServer.UnregisterGameServerMessageListener(two);
 
             var states = new List<Tuple<State, NZResult>>();
             Action<State, NZResult> listener = (state, result) => states.Add(Tuple.Create(state, result));
@@ -45,13 +53,20 @@ namespace Valrinor.Tests
             Assert.Equal(State.Connected, states[1].Item1);
 
             NZGameServer.UnregisterGameServerConnectionListener(listener);
+            Action<State, NZResult> leaving = null;
+            leaving = (state, result) => NZGameServer.UnregisterGameServerConnectionListener(leaving);
+            NZGameServer.RegisterGameServerConnectionListener(leaving);
+            NZGameServer.RegisterGameServerConnectionListener(listener);
+            Server.ChangeConnectionState(Server.NZGameServerConnectionState.CONNECTED, new ValrinorImpl.SDK.NZResult(200));
+            Sdk.Until(() => states.Count == 3);
+            NZGameServer.UnregisterGameServerConnectionListener(listener);
             Server.ChangeConnectionState(Server.NZGameServerConnectionState.DISCONNECTED, new ValrinorImpl.SDK.NZResult(200));
             var probe = new List<State>();
             NZGameServer.RegisterGameServerConnectionListener((state, result) => probe.Add(state));
             Server.ChangeConnectionState(Server.NZGameServerConnectionState.DISCONNECTED, new ValrinorImpl.SDK.NZResult(200));
             Sdk.Until(() => probe.Count > 0);
             Assert.Equal(State.Disconnected, probe[probe.Count - 1]);
-            Assert.Equal(2, states.Count);
+            Assert.Equal(3, states.Count);
         }
     }
 }

@@ -25,6 +25,8 @@ namespace Valrinor.Tests
                 Assert.Equal("mocked", result.description);
                 Assert.Same(ranking, result.content);
                 Assert.Same(ranking, Sdk.Wait<NZResult<NZLeaderboard.NZMyRankingResponse>>(done => NZLeaderboard.LoadMyRanking("other", done)).content);
+                NZMock.Method(() => NZLeaderboard.LoadMyRanking("weekly")).Should(ranking);
+                Assert.Equal(200, Sdk.Worker(() => NZLeaderboard.LoadMyRanking("weekly")).code);
 
                 NZMock.Method(() => NZKakaoGameAPI.RequestTalkProfile()).Code(404).WithoutContent();
                 var none = Sdk.Worker(() => NZKakaoGameAPI.RequestTalkProfile());

@@ -72,6 +72,43 @@ namespace Valrinor.Tests
         }
 
         [Fact]
+        public void BrokerFaultsReachTheCallbackAndTheExceptionHandler()
+        {
+            var handled = new List<int>();
+            var result = Sdk.Worker(() => InterfaceBroker.Request<int>("Valrinor://Leaderboard.loadMyRanking", () => null, (code, description, content) => (int)content["missing"], e => handled.Add(e.code)).Acquire());
+            var plain = Sdk.Worker(() => InterfaceBroker.Request("Valrinor://Application.pause", () => null, (code, description) => throw new InvalidOperationException("fault"), e => handled.Add(e.code)).Acquire());
+            Assert.Equal(new[] { NZResult.NZResultCode.ClientException, NZResult.NZResultCode.ClientException }, new[] { result.code, plain.code });
+            Assert.Equal(new[] { NZResult.NZResultCode.ClientException, NZResult.NZResultCode.ClientException }, handled);
+
+            var impl = InterfaceBroker.impl;
+            InterfaceBroker.impl = null;
+            try
+            {
+                Assert.Equal(NZResult.NZResultCode.ClientException, Sdk.Wait<NZResult>(done => NZApplication.Resume(done)).code);
+            }
+            finally
+            {
+                InterfaceBroker.impl = impl;
+            }
+        }
+
+        [Fact]
+        public void TheWebsocketBrokerAnswersByTxNoAndNoticesByUri()
+        {
+            UnityEngine.Application.platform = UnityEngine.RuntimePlatform.Android;
+            var broker = InterfaceBrokerWebsocket.Create();
+            Sdk.Simulation();
+            var answers = new List<string>();
+            var request = new NZRawRequest { scheme = "Valrinor://Leaderboard.loadMyRanking" };
+            broker.AsynchronousRequest(new NZRequestContext<object>(), request, r => answers.Add(NZAsyncManager.isMainThread + " " + r.code));
+            broker.RegisterNotiHandler("Noti://GameServer.notifyGameServerMessage", r => answers.Add("notice " + r.content["text"]));
+            broker.OnResponseMessage(NZRawResult.CreateFromProtocolV2("[\"Valrinor://Leaderboard.loadMyRanking\", {\"txNo\": " + request.txNo + "}, {\"status\": 200, \"desc\": \"Success\", \"content\": {}}]"));
+            broker.OnNotiMessage(NZRawResult.CreateFromProtocolV2("[\"Noti://GameServer.notifyGameServerMessage\", {\"txNo\": 0}, {\"status\": 200, \"desc\": \"\", \"content\": {\"text\": \"hi\"}}]"));
+            Sdk.Until(() => answers.Count == 2);
+            Assert.Equal(new[] { "True 200", "notice hi" }, answers);
+        }
+
+        [Fact]
         public void OnAndroidRequestsAndNoticesGoThroughTheDevice()
         {
             Sdk.Android();

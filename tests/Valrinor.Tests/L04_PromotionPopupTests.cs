@@ -66,11 +66,14 @@ namespace Valrinor.Tests
         }
 
         [Fact]
-        public void PromotionsAreLoadedFromThePluginNamingTheirKey()
+        public void PromotionsAreLoadedFromThePluginNamingTheirKeyAndApplied()
         {
             var promotions = Sdk.Worker(() => NZPromotion.LoadPromotions(NZPromotion.NZPromotionType.Starting)).content;
             Assert.Equal(new[] { 1, 2 }, promotions.ConvertAll(p => p.sequence));
             Assert.Equal(NZPromotion.NZPromotionApplyType.Show, promotions[0].applyType);
+
+            Assert.Equal(200, Sdk.Worker(() => promotions[1].Apply()).code);
+            Assert.Equal(2, Assert.Single(Server.appliedPromotions)["seq"]);
         }
     }
 }

@@ -63,7 +63,14 @@ namespace Valrinor.Base
                     }
 
                     NZDebug.Enter("NZAsyncManager::StartWorkItem");
-                    a();
+                    try
+                    {
+                        a();
+                    }
+                    catch (System.Exception e)
+                    {
+                        NZDebug.Exception(e);
+                    }
                     NZDebug.Leave("NZAsyncManager::StartWorkItem");
 
                     if (Application.platform == RuntimePlatform.Android)

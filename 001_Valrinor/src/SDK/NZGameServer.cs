@@ -104,7 +104,7 @@ namespace Valrinor.SDK
 
                 NZLockGuard.Lock(messageListeners, () =>
                 {
-                    foreach (var registeredListener in messageListeners)
+                    foreach (var registeredListener in messageListeners.ToArray())
                         registeredListener(strUri, message);
                 });
 
@@ -158,7 +158,7 @@ namespace Valrinor.SDK
                
                 NZLockGuard.Lock(connectionListeners, () =>
                 {
-                    foreach (var registeredListener in connectionListeners)
+                    foreach (var registeredListener in connectionListeners.ToArray())
                         registeredListener(state, result);
                 });
 

@@ -155,10 +155,11 @@ namespace Valrinor.SDK
         }
         
         private void BuildSubitems() {
-            appOption = new NZInfodeskAppOption(this.GetValueOrDefault<string, Dictionary<string,object>>(keyAppOption, new Dictionary<string,object>()));
+            appOption = new NZInfodeskAppOption(this.GetValueOrDefault<string, Dictionary<string,object>>(keyAppOption, new Dictionary<string,object>()) ?? new Dictionary<string,object>());
             notices = new List<NZInfodeskNotice>();
 
             IEnumerable<object> tmp = null;
+            if (!this.ContainsKey(keyNotices) || this[keyNotices] == null) return;
             if(this[keyNotices].GetType() == typeof(Dictionary<string, object>[])) {
                 tmp = this.GetValueOrDefault<string, Dictionary<string,object>[]>(keyNotices, new Dictionary<string,object>[0]);
             } else if(this[keyNotices].GetType() == typeof(object[])) {

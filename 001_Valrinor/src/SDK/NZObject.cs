@@ -123,7 +123,7 @@ namespace Valrinor.SDK {
 
 		public bool Remove (KeyValuePair<K, T> item)
 		{
-			return this._dic.Remove(item.Key);
+			return this._dic.Remove(item);
 		}
 
 		public int Count {

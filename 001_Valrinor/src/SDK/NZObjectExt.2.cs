@@ -22,13 +22,15 @@ namespace Valrinor.SDK
                         TReturn returnValue;
                         if (typeof(TReturn) == typeof(long))
                             returnValue = (TReturn)(object)Convert.ToInt64(value);
+                        else if (typeof(TReturn) == typeof(int) && value is long)
+                            returnValue = (TReturn)(object)Convert.ToInt32(value);
                         else
                             returnValue = (TReturn)value;
                         return returnValue;
                     }
                     catch (Exception)
                     {
-                        NZDebug.Debug("InvalidCasting : " + key.ToString() + " / " + value.ToString() + " / " + value.GetType().Name + " -> " + typeof(TReturn).Name);
+                        NZDebug.Debug("InvalidCasting : " + key.ToString() + " / " + value + " / " + value?.GetType().Name + " -> " + typeof(TReturn).Name);
                         return defaultValue;
                     }
                 }
@@ -42,7 +44,7 @@ namespace Valrinor.SDK
 
         public static TReturn GetEnumValueOrDefault<TKey, TReturn>(this NZObject<TKey, object> dictionary, TKey key, TReturn defaultValue)
         {
-            string v = GetValueOrDefault<TKey, string>(dictionary, key, string.Empty);
+            string v = GetValueOrDefault<TKey, string>(dictionary, key, string.Empty) ?? string.Empty;
             foreach (string e in Enum.GetNames(typeof(TReturn)))
             {
                 if (e.ToLower() == v.ToLower()) return (TReturn)Enum.Parse(typeof(TReturn), e);

@@ -31,7 +31,7 @@ namespace Valrinor.SDK {
 
 				return(T)Convert.ChangeType (value, typeof(T));
 			} catch (Exception) {
-				return default(T);
+				throw;
 			}
 		}
 
@@ -63,7 +63,7 @@ namespace Valrinor.SDK {
 					if (Enum.IsDefined(typeof(T), strType))
 						return (T)Enum.Parse(typeof(T), strType);
 
-					return default(T);
+					return defaultValue;
 				}
 
 				else

@@ -180,8 +180,8 @@ public sealed class NZAuth {
         using (new Logger()) {
             if (IntegratedIDProvider.IsIntegrated(idpCode)) {
                 Future<NZResult> ft = new Future<NZResult>();
-                unityAccount = IntegratedIDProvider.Create(idpCode);
-                unityAccount.Login((result) => {
+                var accountCandidate = IntegratedIDProvider.Create(idpCode);
+                accountCandidate.Login((result) => {
                     if (!result) {
                         var resultObj = NZResult.Create(NZResult.NZResultCode.UserCanceled);
                         if (callback != null) callback(resultObj);
@@ -189,14 +189,16 @@ public sealed class NZAuth {
                         return;
                     }
                     var accountInfo = new Dictionary<string, object> {
-                        { "idpCode",    unityAccount.idpCode    },
-                        { "accessToken",unityAccount.accessToken},
-                        { "userId",     unityAccount.userId     },
+                        { "idpCode",    accountCandidate.idpCode    },
+                        { "accessToken",accountCandidate.accessToken},
+                        { "userId",     accountCandidate.userId     },
                     };
                     var account = new NZIdpAccount(accountInfo);
                     ConnectWithAccount(account, (result2) => {
                         if (!result2.isSuccess) {
-                            ResetUnityAccount();
+                            accountCandidate.Logout((logoutResult) => {});
+                        } else {
+                            unityAccount = accountCandidate;
                         }
                         // send result to caller
                         ft.Produce(result2);

@@ -30,7 +30,7 @@ namespace Valrinor.SDK.Internal {
 				storage = value;
 				hasValue = true;
 				if (stress > 0)
-					stress -= 1;
+					Interlocked.Decrement (ref stress);
 				Monitor.Pulse (m);
 			}
 		}
@@ -49,7 +49,7 @@ namespace Valrinor.SDK.Internal {
 
 			if (!hasValue) {
 				lock (m) {
-					stress += 1;
+					Interlocked.Increment (ref stress);
 					while (!hasValue) {
 						Monitor.Wait (m, 50);
 						NZApplication.asyncManager.FlushQueuedActions();

@@ -48,6 +48,8 @@ namespace Valrinor.SDK.Internal
             catch (Exception e)
             {
                 NZDebug.Exception(e);
+                if (ctx.callback != null)
+                    ctx.callback(new NZResult<T>(NZResult.NZResultCode.ClientException, e.ToString()));
                 if (ctx.futureWithContent != null)
                 {
                     ctx.futureWithContent.Produce(new NZResult<T>(NZResult.NZResultCode.ClientException, e.ToString()));
@@ -95,12 +97,16 @@ namespace Valrinor.SDK.Internal
                 }
                 catch (Exception e)
                 {
+                    result.code = NZResult.NZResultCode.ClientException;
+                    result.description = uri + "\r\n" + e.Message;
                     if (exceptionHandler == null)
                     {
-                        result.code = NZResult.NZResultCode.ClientException;
-                        result.description = uri + "\r\n" + e.Message;
                         SendAPIErrorLog(uri, result);
                         Debug.LogException(e);
+                    }
+                    else
+                    {
+                        exceptionHandler(result);
                     }
                 }
 
@@ -172,12 +178,16 @@ namespace Valrinor.SDK.Internal
                 }
                 catch (Exception e)
                 {
+                    result.code = NZResult.NZResultCode.ClientException;
+                    result.description = uri + "\r\n" + e.Message;
                     if (exceptionHandler == null)
                     {
-                        result.code = NZResult.NZResultCode.ClientException;
-                        result.description = uri + "\r\n" + e.Message;
                         SendAPIErrorLog(uri, result);
                         Debug.LogException(e);
+                    }
+                    else
+                    {
+                        exceptionHandler(result);
                     }
                 }
 

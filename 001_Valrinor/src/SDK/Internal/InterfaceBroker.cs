@@ -72,7 +72,7 @@ namespace Valrinor.SDK.Internal
 
             Action<NZRawResult> callback = response =>
             {
-                NZDebug.Debug("response[rid" + requestId + "] : " + response.rawString);
+                NZDebug.Debug("response[rid" + requestId + "] : " + (response != null ? response.rawString : "null"));
                 if (_callback != null)
                 {
                     _callback(response);

@@ -83,9 +83,10 @@ namespace Valrinor.SDK.Internal
             {
                 NZDebug.Error("Cannot find current android activity.");
                 callback(null);
+                return;
             }
 
-            callback(null);
+            callback(SynchronousRequest(ctx, request));
         }
 
         public void RegisterNotiHandler(string uri, Action<NZRawResult> callback)

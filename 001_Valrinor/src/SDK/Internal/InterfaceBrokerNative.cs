@@ -224,7 +224,7 @@ namespace Valrinor.SDK.Internal {
                     {
                         NZDebug.Verbose("InstanceMethod");
                         NZDebug.Verbose(NZJson.ObjectToJson(req.content));
-                        if (req.content.Keys.Count == 0) {
+                        if (req.content.Keys.Count != 0) {
                             req.content = (Dictionary<string, System.Object>)req.content[req.content.Keys.First()];
                         }
                         var instance = methodInfo.DeclaringType
@@ -239,6 +239,8 @@ namespace Valrinor.SDK.Internal {
                     {
                         var instance = Activator.CreateInstance(methodInfo.DeclaringType);
                         NZDebug.Verbose((instance).ToString());
+                        methodInfo.Invoke(instance, argumentValues);
+                        return;
                     }
                 }
                 else
@@ -291,6 +293,10 @@ namespace Valrinor.SDK.Internal {
                         {
                             if (propertyInfo.GetSetMethod().IsStatic) {
                                 propertyInfo.SetValue(null, req.content.First().Value, null);
+                            }
+                            else {
+                                var instance = Activator.CreateInstance(propertyInfo.DeclaringType, new object[] { req.content });
+                                propertyInfo.SetValue(instance, req.content.First().Value, null);
                             }
                             callback(NZRawResult.CreateFromRawData(NZResult.NZResultCode.Success, "", new Dictionary<string, System.Object>(), null));
                         }
@@ -364,7 +370,7 @@ namespace Valrinor.SDK.Internal {
                     NZDebug.Verbose(x.ToString());
                     NZDebug.Verbose(y.ToString());
 
-                    Dictionary<string, System.Object> content = null;
+                    Dictionary<string, System.Object> content = new Dictionary<string, System.Object>();
                     if (y.GetType().IsSubclassOf(typeof(ValrinorImpl.SDK.NZObject<string, System.Object>))) {
                         NZDebug.Verbose("ResponseType : NZObject");
                         var contentObject = (ValrinorImpl.SDK.NZObject<string, System.Object>)(System.Object)y;
@@ -401,7 +407,7 @@ namespace Valrinor.SDK.Internal {
                         else
                             content = NZJson.JsonToObject<Dictionary<string, System.Object>>(NZJson.ObjectToJson(y));
                     }
-                    foreach (var kv in content) {
+                    foreach (var kv in content.ToList()) {
                         if (kv.Value is ValrinorImpl.SDK.NZObject<string, System.Object>) {
                             content[kv.Key] = (Dictionary<string, System.Object>)((ValrinorImpl.SDK.NZObject<string, System.Object>)kv.Value).GetDictionary();
                         }

@@ -77,6 +77,8 @@ namespace Valrinor.SDK.Internal
 			System.Diagnostics.Debug.Assert (initialized == false);
 			System.Diagnostics.Debug.Assert (UnityEngine.Application.platform == UnityEngine.RuntimePlatform.Android);
 
+			pendingRequests = new Dictionary<int, Action<NZRawResult>> ();
+			notiHandlers = new Dictionary<string, Action<NZRawResult>> ();
 			return true;
 		}
 

@@ -166,6 +166,8 @@ namespace Valrinor.SDK.Mock
 
         private void Register ()
         {
+            if (this.codeGenerator == null)
+                this.codeGenerator = () => NZResult.NZResultCode.Success;
             if (this.descriptionGenerator == null)
                 this.descriptionGenerator = () => "";
             if (this.contentGenerator == null)

@@ -21,7 +21,7 @@ namespace Valrinor.SDK.Internal.IDP
 			NZDebug.Verbose ("IntegratedIDProvider::Initialize");
 			if (NZSharedData.instance.useFacebook) {
 				IntegratedIDProvider fb = IntegratedIDProvider.Create (NZIdpAccount.NZIdpCode.Facebook);
-				fb.Initialize ((bool success) => {
+				fb?.Initialize ((bool success) => {
 					NZDebug.Verbose ("FB Initialized");
 				});
 			}
