@@ -251,13 +251,13 @@ namespace Valrinor.SDK
         /// <summary>
         /// 실시간으로 내 랭킹 정보 읽기(async)
         /// </summary>
-        /// <param name="scoreCode">랭킹 id</param>
+        /// <param name="leaderboardId">랭킹 id</param>
         /// <param name="callback"></param>
         /// <returns>결과</returns>
-        public static void LoadMyRanking(string scoreCode, Action<NZResult<NZMyRankingResponse>> callback)
+        public static void LoadMyRanking(string leaderboardId, Action<NZResult<NZMyRankingResponse>> callback)
         {
             Async.RunAsync<NZMyRankingResponse>(() => {
-                return LoadMyRanking(scoreCode);
+                return LoadMyRanking(leaderboardId);
             }, callback);
         }
 

@@ -23,8 +23,8 @@ namespace Valrinor.SDK
                 var dic = InterfaceBroker
                     .Request<Dictionary<string, object>>(
                         "Valrinor://LocalPlayer.getCurrentPlayer",
-                        requestContentsGenerator: () => null,
-                        requestResultCallback: (code, description, contents) =>
+                        initializer: () => null,
+                        responseHandler: (code, description, contents) =>
                             (Dictionary<string, object>)contents["player"]
                     )
                     .Acquire()

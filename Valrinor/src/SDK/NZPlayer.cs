@@ -73,11 +73,11 @@ namespace Valrinor.SDK
                 return InterfaceBroker
                     .Request(
                         "Valrinor://Player.loadPlayers",
-                        requestContentsGenerator: () => new Dictionary<string, object>()
+                        initializer: () => new Dictionary<string, object>()
                         {
                             { "playerIds", playerIds }
                         },
-                        requestResultCallback: (code, description, contents) =>
+                        responseHandler: (code, description, contents) =>
                         {
                             List<NZPlayer> players = new List<NZPlayer>();
 
@@ -104,14 +104,14 @@ namespace Valrinor.SDK
             return result;
         }
 
-        public static void LoadPlayers(List<string> platformIds, Action<NZResult<List<NZPlayer>>> callback)
+        public static void LoadPlayers(List<string> playerIds, Action<NZResult<List<NZPlayer>>> callback)
         {
-            Async.RunAsync(() => LoadPlayers(platformIds), callback);
+            Async.RunAsync(() => LoadPlayers(playerIds), callback);
         }
 
-        public static void LoadPlayers(List<string> platformIds, Action<NZResult, List<NZPlayer>> callback)
+        public static void LoadPlayers(List<string> playerIds, Action<NZResult, List<NZPlayer>> callback)
         {
-            Async.RunAsync(() => LoadPlayers(platformIds), callback);
+            Async.RunAsync(() => LoadPlayers(playerIds), callback);
         }
 
         /// <summary>
@@ -126,11 +126,11 @@ namespace Valrinor.SDK
                 return InterfaceBroker
                     .Request(
                         "Valrinor://Player.loadPlayersWithIdpIds",
-                        requestContentsGenerator: () => new Dictionary<string, object>()
+                        initializer: () => new Dictionary<string, object>()
                         {
                             { "idpIds", idpIds }
                         },
-                        requestResultCallback: (code, description, contents)
+                        responseHandler: (code, description, contents)
                             => {
                                 Dictionary<string, NZPlayer> players =
                                     new Dictionary<string, NZPlayer>();

@@ -62,11 +62,11 @@ namespace Valrinor.SDK.Internal
         }
 
         public static Future<NZResult<T>> Request<T>(string uri,
-            Func<Dictionary<string, object>> requestContentsGenerator,
-            Func<int, string, Dictionary<string, object>, T> requestResultCallback,
+            Func<Dictionary<string, object>> initializer,
+            Func<int, string, Dictionary<string, object>, T> responseHandler,
             Action<NZResult> exceptionHandler = null)
         {
-            return RequestAsync(uri, requestContentsGenerator, requestResultCallback, exceptionHandler, null);
+            return RequestAsync(uri, initializer, responseHandler, exceptionHandler, null);
         }
 
         public static Future<NZResult<T>> RequestAsync<T>(string uri,
