@@ -18,7 +18,7 @@ namespace Valrinor.Base
         long _maxThreadCount = 4;
         long _workingThreadCount = 0;
         Queue _asyncActions = Queue.Synchronized(new Queue());
-        Queue _mainThreadactions = Queue.Synchronized(new Queue());
+        Queue _mainThreadActions = Queue.Synchronized(new Queue());
 
         public long workingThreadCount
         {
@@ -30,7 +30,7 @@ namespace Valrinor.Base
             Interlocked.Increment(ref _workingThreadCount);
         }
 
-        void decreaseWorkingThreadCount()
+        void DecreaseWorkingThreadCount()
         {
             Interlocked.Decrement(ref _workingThreadCount);
         }
@@ -41,7 +41,7 @@ namespace Valrinor.Base
 
             if (_disabled)
                 return;
-            _mainThreadactions.Enqueue(action);
+            _mainThreadActions.Enqueue(action);
 
             NZDebug.Leave("NZAsyncManager::QueueOnMainThread");
         }
@@ -121,7 +121,7 @@ namespace Valrinor.Base
                 }
             }
 
-            decreaseWorkingThreadCount();
+            DecreaseWorkingThreadCount();
 
             if (Application.platform == RuntimePlatform.Android)
             {
@@ -134,14 +134,14 @@ namespace Valrinor.Base
 
         internal void OnEnable()
         {
-            NZDebug.Debug("NZAsyncManaver::OnEnable");
+            NZDebug.Debug("NZAsyncManager::OnEnable");
 
             _disabled = false;
         }
 
         internal void OnDisable()
         {
-            NZDebug.Debug("NZAsyncManaver::OnDisable");
+            NZDebug.Debug("NZAsyncManager::OnDisable");
             _disabled = true;
             WaitForAllWorkingThreads();
         }
@@ -159,9 +159,9 @@ namespace Valrinor.Base
             if (Thread.CurrentThread.ManagedThreadId != mainThreadId)
                 return;
 
-            while (_mainThreadactions.Count > 0)
+            while (_mainThreadActions.Count > 0)
             {
-                var action = _mainThreadactions.Dequeue() as Action;
+                var action = _mainThreadActions.Dequeue() as Action;
                 if (action != null)
                 {
                     NZDebug.Verbose("NZAsync::BeginJobDispatchOnMainThread");

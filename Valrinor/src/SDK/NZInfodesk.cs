@@ -158,17 +158,17 @@ namespace Valrinor.SDK
             appOption = new NZInfodeskAppOption(this.GetValueOrDefault<string, Dictionary<string,object>>(keyAppOption, new Dictionary<string,object>()) ?? new Dictionary<string,object>());
             notices = new List<NZInfodeskNotice>();
 
-            IEnumerable<object> tmp = null;
+            IEnumerable<object> noticeItems = null;
             if (!this.ContainsKey(keyNotices) || this[keyNotices] == null) return;
             if(this[keyNotices].GetType() == typeof(Dictionary<string, object>[])) {
-                tmp = this.GetValueOrDefault<string, Dictionary<string,object>[]>(keyNotices, new Dictionary<string,object>[0]);
+                noticeItems = this.GetValueOrDefault<string, Dictionary<string,object>[]>(keyNotices, new Dictionary<string,object>[0]);
             } else if(this[keyNotices].GetType() == typeof(object[])) {
-                tmp = this.GetValueOrDefault<string, object[]>(keyNotices, new object[0]);
+                noticeItems = this.GetValueOrDefault<string, object[]>(keyNotices, new object[0]);
             } else {
-                tmp = this.GetValueOrDefault<string, List<object>>(keyNotices, new List<object>());
+                noticeItems = this.GetValueOrDefault<string, List<object>>(keyNotices, new List<object>());
             }
 
-            foreach (var n in tmp) {
+            foreach (var n in noticeItems) {
                 notices.Add(new NZInfodeskNotice((Dictionary<string,object>)n));
             }
         }

@@ -139,7 +139,7 @@ namespace Valrinor.SDK {
 			using(new Valrinor.Internal.Logger())
 			{
 				// 1. Send Request
-				string cMethod = "Valrinor://Promotion.loadPromotions";
+				string uri = "Valrinor://Promotion.loadPromotions";
 				Func<Dictionary<string,object>> generator = () => {
 					var dic = new Dictionary<string, object>();
 					dic.Add("promotionType", type.ToString());
@@ -147,18 +147,18 @@ namespace Valrinor.SDK {
 				};
 				Func<int, string, Dictionary<string, object>, List<NZPromotion>> converter = 
 					(code, description, contents) => {
-						List<NZPromotion> tempList = new List<NZPromotion>();
+						List<NZPromotion> promotions = new List<NZPromotion>();
 						if (code == NZResult.NZResultCode.Success && ((object[])contents["promotions"]).Length > 0)
 						{
 							NZDebug.Verbose(contents["promotions"].GetType().Name);
-							foreach (Dictionary<string, object> dicNZPromotion in ((object[])contents["promotions"])) {
-								tempList.Add(new NZPromotion(dicNZPromotion));
+							foreach (Dictionary<string, object> promotion in ((object[])contents["promotions"])) {
+								promotions.Add(new NZPromotion(promotion));
 							}
 						}
-						return tempList;
+						return promotions;
 					};
 
-				return Internal.InterfaceBroker.RequestAsync(cMethod, generator, converter, null, callback);
+				return Internal.InterfaceBroker.RequestAsync(uri, generator, converter, null, callback);
 			}
 		}
 
@@ -193,7 +193,7 @@ namespace Valrinor.SDK {
 			using(new Valrinor.Internal.Logger())
 			{
 				// 1. Send Request
-				string cMethod = "Valrinor://Promotion.loadEndingPromotion";
+				string uri = "Valrinor://Promotion.loadEndingPromotion";
 				Func<Dictionary<string,object>> generator = () => {
 					return new Dictionary<string, object>();
 				};
@@ -204,7 +204,7 @@ namespace Valrinor.SDK {
 						return null;
 					};
 
-				return Internal.InterfaceBroker.RequestAsync(cMethod, generator, converter, null, callback);
+				return Internal.InterfaceBroker.RequestAsync(uri, generator, converter, null, callback);
 			}
 		}
 

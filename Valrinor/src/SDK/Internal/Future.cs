@@ -10,7 +10,7 @@ namespace Valrinor.SDK.Internal {
 	internal sealed class Future<T>
 	{
 		private T storage;
-		private object m = new object ();
+		private object sync = new object ();
 		private bool hasValue = false;
 		private static int stress = 0;
 		private static int stressThreshold = 20;
@@ -26,12 +26,12 @@ namespace Valrinor.SDK.Internal {
 			if (hasValue)
 				throw new System.InvalidOperationException ("already has value");
 			
-			lock (m) {
+			lock (sync) {
 				storage = value;
 				hasValue = true;
 				if (stress > 0)
 					Interlocked.Decrement (ref stress);
-				Monitor.Pulse (m);
+				Monitor.Pulse (sync);
 			}
 		}
 
@@ -39,19 +39,19 @@ namespace Valrinor.SDK.Internal {
 		{
 			NZDebug.Verbose ("Future<" + typeof(T).Name + ">::BeginAcquire - STRESS : " + stress.ToString ());
 			if (stress >= stressThreshold)
-				NZDebug.Error ("Future::Stress over 20 - something went wrong. (current : " + stress.ToString () + ")");
+				NZDebug.Error ("Future::Stress over " + stressThreshold + " - something went wrong. (current : " + stress.ToString () + ")");
 
-			if(exceptionOnMainThread && Valrinor.Base.NZAsyncManager.isMainThread)
+			if(exceptionOnMainThread && NZAsyncManager.isMainThread)
             {
                 NZDebug.Error("This API cannot be performed on main-thread. You may consider to use async version of it.");
                 throw new System.InvalidOperationException ("This API cannot be performed on main-thread. You may consider to use async version of it.");
             }
 
 			if (!hasValue) {
-				lock (m) {
+				lock (sync) {
 					Interlocked.Increment (ref stress);
 					while (!hasValue) {
-						Monitor.Wait (m, 50);
+						Monitor.Wait (sync, 50);
 						NZApplication.asyncManager.FlushQueuedActions();
 					}
 				}

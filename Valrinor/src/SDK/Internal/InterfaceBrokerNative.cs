@@ -14,7 +14,7 @@ namespace Valrinor.SDK.Internal {
         private static InterfaceBrokerDummy mockupImpl = new InterfaceBrokerDummy();
 
         private static System.Reflection.Assembly implAssembly { get; set; }
-        private static System.Reflection.Assembly unityAssembly { get; set; }
+        private static System.Reflection.Assembly lorraVioAssembly { get; set; }
         private static List<System.Reflection.Assembly> assemblies { get; set; }
 
         private class InterfaceBrokerNativeObject: MonoBehaviour {
@@ -48,18 +48,18 @@ namespace Valrinor.SDK.Internal {
         {
             NZDebug.Verbose("InterfaceBrokerNative::Initialize()");
             InterfaceBrokerNative.implAssembly = Assembly.GetAssembly(typeof(ValrinorImpl.Common.NZDebug));
-            InterfaceBrokerNative.unityAssembly = Assembly.GetAssembly(typeof(LorraVio.Tag));
+            InterfaceBrokerNative.lorraVioAssembly = Assembly.GetAssembly(typeof(LorraVio.Tag));
             if (InterfaceBrokerNative.implAssembly == null)
                 NZDebug.Error("Failed to load 'ValrinorImpl'");
             else
                 NZDebug.Verbose("ImplAssembly : " + InterfaceBrokerNative.implAssembly);
-            if (InterfaceBrokerNative.unityAssembly == null)
+            if (InterfaceBrokerNative.lorraVioAssembly == null)
                 NZDebug.Error("Failed to load 'LorraVio'");
             else
-                NZDebug.Verbose("UnityAssembly : " + InterfaceBrokerNative.unityAssembly);
+                NZDebug.Verbose("LorraVioAssembly : " + InterfaceBrokerNative.lorraVioAssembly);
             InterfaceBrokerNative.assemblies = new List<Assembly>();
             InterfaceBrokerNative.assemblies.Add(InterfaceBrokerNative.implAssembly);
-            InterfaceBrokerNative.assemblies.Add(InterfaceBrokerNative.unityAssembly);
+            InterfaceBrokerNative.assemblies.Add(InterfaceBrokerNative.lorraVioAssembly);
 
             string sharedContent = "";
             if (!UnityEngine.Application.isEditor)
@@ -161,7 +161,6 @@ namespace Valrinor.SDK.Internal {
                                     foreach (var kv in (Dictionary<string, System.Object>)arg) {
                                         NZDebug.Verbose(kv.Key + " : " + kv.Value);
                                     }
-                                    var ctorArgs = new object[] { arg };
                                     list.GetType().InvokeMember(
                                         "Add",
                                         BindingFlags.Public | BindingFlags.Instance
@@ -232,7 +231,7 @@ namespace Valrinor.SDK.Internal {
                                                 .Invoke(new System.Object[] { req.content });
                         if (instance == null)
                             NZDebug.Warning("Failed to create instance");
-                        var result = methodInfo.Invoke(instance, argumentValues);
+                        methodInfo.Invoke(instance, argumentValues);
                         return;
                     }
                     else
@@ -320,17 +319,17 @@ namespace Valrinor.SDK.Internal {
         private System.Object RefineObject(System.Object value)
         {
             if (value is ValrinorImpl.SDK.NZObject<string, System.Object>) {
-                var del = (ValrinorImpl.SDK.NZObject<string, System.Object>)value;
-                return RefineResponse((Dictionary<string, System.Object>)del.GetDictionary());
+                var nzObject = (ValrinorImpl.SDK.NZObject<string, System.Object>)value;
+                return RefineResponse((Dictionary<string, System.Object>)nzObject.GetDictionary());
             }
             else if ( value.GetType().IsGenericType
                      && value.GetType().GetGenericArguments()[0].IsSubclassOf(typeof(ValrinorImpl.SDK.NZObject<string, System.Object>))) {
-                var v = (List<System.Object>)value;
-                var list_n = new List<Dictionary<string, System.Object>>();
-                foreach (var v_n in v) {
-                    list_n.Add((Dictionary<string, System.Object>)RefineObject(v_n));
+                var list = (List<System.Object>)value;
+                var refinedList = new List<Dictionary<string, System.Object>>();
+                foreach (var item in list) {
+                    refinedList.Add((Dictionary<string, System.Object>)RefineObject(item));
                 }
-                return list_n;
+                return refinedList;
             }
             else {
                 return value;
