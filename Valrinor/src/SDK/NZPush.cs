@@ -14,7 +14,7 @@ namespace Valrinor.SDK {
 		public static bool IsEnablePush (string pushOption)
 		{
 			// 1. Send Request
-			bool isEnablePush = InterfaceBroker.Request<bool>(
+			return InterfaceBroker.Request<bool>(
 				"Valrinor://Push.isEnablePush",
 				() => {
 					return new Dictionary<string, object> ()
@@ -27,8 +27,6 @@ namespace Valrinor.SDK {
 				},
 				null
 			).Acquire().content;
-
-			return isEnablePush;
 		}
 
 		private static Future<NZResult> _EnablePush (string pushOption, bool enable, Action<NZResult> callback)

@@ -115,7 +115,7 @@ namespace Valrinor.SDK {
 		public bool isSuccess
 		{
 			get{ 
-				return (this.code == NZResult.NZResultCode.Success) ? true : false;
+				return this.code == NZResult.NZResultCode.Success;
 			}
 		}
 

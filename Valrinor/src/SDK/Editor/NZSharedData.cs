@@ -599,12 +599,10 @@ namespace Valrinor.SDK.Editor
                 else
                     json = System.IO.File.ReadAllText("Assets/Resources/Valrinor/ValrinorSharedData.json");
 
-                string s = json;
-
-                instance = NZJson.JsonToObject<NZSharedData>(s);
+                instance = NZJson.JsonToObject<NZSharedData>(json);
 
                 //manually read for custom class like mutable configuration.
-                Dictionary<string, object> json_obj = NZJson.JsonToObject<Dictionary<string, object>>(s);
+                Dictionary<string, object> json_obj = NZJson.JsonToObject<Dictionary<string, object>>(json);
 
                 if(instance.permissions == null)
                     instance.permissions = new List<string>();
@@ -648,7 +646,7 @@ namespace Valrinor.SDK.Editor
                 if (UnityEngine.Application.isEditor == false)
                 {
                     if (instance.configuration.debugLevel == NZConfiguration.NZDebugLevel.Verbose)
-                        NZDebug.Verbose(System.Text.RegularExpressions.Regex.Replace(s, "\"(appSecret|clientSecret)\"\\s*:\\s*\"[^\"]*\"", "\"$1\":\"****\""));
+                        NZDebug.Verbose(System.Text.RegularExpressions.Regex.Replace(json, "\"(appSecret|clientSecret)\"\\s*:\\s*\"[^\"]*\"", "\"$1\":\"****\""));
                 }
             }
             catch (System.Exception e)

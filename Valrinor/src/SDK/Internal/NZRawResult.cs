@@ -52,7 +52,7 @@ namespace Valrinor.SDK.Internal
                 List<object> response = NZJson.JsonToObject<List<object>>(json);
                 result.scheme = (string)response[0];
                 result.content = (Dictionary<string, object>)response[1];
-                result.code = 200;
+                result.code = NZResult.NZResultCode.Success;
                 result.description = "No description provided";
             } catch (Exception e) {
                 result = CreateFromException(e);
