@@ -120,12 +120,11 @@ namespace Valrinor.SDK.Kakao
 							if (((object[])contents["friendInfoList"]).Length > 0)
 								friendInfoListArray = (Dictionary<string, object>[])contents["friendInfoList"];
 
-							NZKakaoFriendsResponse res = new NZKakaoFriendsResponse(new Dictionary<string, object>
+							return new NZKakaoFriendsResponse(new Dictionary<string, object>
 							{
 								{ NZKakaoFriendsResponse.keyTotalCount, (int)contents["totalCount"] },
 								{ NZKakaoFriendsResponse.keyFriendInfoList, friendInfoListArray }
 							});
-							return res;
 						}
 						return null;
 					}).Acquire(false);
@@ -182,12 +181,11 @@ namespace Valrinor.SDK.Kakao
 							if (((object[])contents["friendInfoList"]).Length > 0)
 								friendInfoListArray = (Dictionary<string, object>[])contents["friendInfoList"];
 
-							NZKakaoFriendsResponse res = new NZKakaoFriendsResponse(new Dictionary<string, object>
+							return new NZKakaoFriendsResponse(new Dictionary<string, object>
 							{
 								{ NZKakaoFriendsResponse.keyTotalCount, (int)contents["totalCount"] },
 								{ NZKakaoFriendsResponse.keyFriendInfoList, friendInfoListArray }
 							});
-							return res;
 						}
 						return null;
 					}).Acquire(false);
@@ -436,12 +434,11 @@ namespace Valrinor.SDK.Kakao
 							if (((object[])contents["chatInfoList"]).Length > 0)
 								chatInfoListArray = (Dictionary<string, object>[])contents["chatInfoList"];
 
-							NZKakaoChatResponse res = new NZKakaoChatResponse(new Dictionary<string, object>
+							return new NZKakaoChatResponse(new Dictionary<string, object>
 							{
 								{ NZKakaoChatResponse.keyTotalCount, (int)contents["totalCount"] },
 								{ NZKakaoChatResponse.keyChatInfoList, chatInfoListArray }
 							});
-							return res;
 						}
 						return null;
 					}).Acquire(false);
@@ -626,8 +623,7 @@ namespace Valrinor.SDK.Kakao
 						if (code == NZResult.NZResultCode.Success)
 						{
 							if (!contents.ContainsKey("invitationSender")) return null;
-							NZKakaoInvitationSender result = new NZKakaoInvitationSender((Dictionary<string, object>)contents["invitationSender"]);
-							return result;
+							return new NZKakaoInvitationSender((Dictionary<string, object>)contents["invitationSender"]);
 						}
 						return null;
 					}).Acquire(false);
@@ -680,12 +676,11 @@ namespace Valrinor.SDK.Kakao
 							if (((object[])contents["recommendedInvitableFriends"]).Length > 0)
 								friendInfoListArray = (Dictionary<string, object>[])contents["recommendedInvitableFriends"];
 
-							NZKakaoFriendsResponse res = new NZKakaoFriendsResponse(new Dictionary<string, object>
+							return new NZKakaoFriendsResponse(new Dictionary<string, object>
 							{
 								{ NZKakaoFriendsResponse.keyTotalCount, (int)contents["totalCount"] },
 								{ NZKakaoFriendsResponse.keyFriendInfoList, friendInfoListArray }
 							});
-							return res;
 						}
 						return null;
 					}).Acquire(false);
@@ -847,8 +842,7 @@ namespace Valrinor.SDK.Kakao
 							List<NZKakaoInvitationEvent> result = new List<NZKakaoInvitationEvent>();
 							if (((object[])contents["invitationEventList"]).Length > 0)
 							{
-								Dictionary<string, object>[] array = (Dictionary<string, object>[])contents["invitationEventList"];
-								foreach (Dictionary<string, object> element in array)
+								foreach (Dictionary<string, object> element in (Dictionary<string, object>[])contents["invitationEventList"])
 								{
 									result.Add(new NZKakaoInvitationEvent(element));
 								}

@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using Valrinor.Internal;
 using Valrinor.SDK.Internal;
 
-using NativeTypes = System.Collections.Generic.IDictionary<string, object>;
-
 namespace Valrinor.SDK.Kakao
 {
     public sealed class NZKakaoInvitationState : NZObject<string, object>
@@ -25,8 +23,8 @@ namespace Valrinor.SDK.Kakao
         private static readonly string keyReceiverReward = "receiverReward";
         public string receiverReward { get { return this.GetValueOrDefault<string, string>(keyReceiverReward, null); } }
 
-        private static readonly string keyReceiverRewareState = "receiverRewardState";
-        public string receiverRewardState { get { return this.GetValueOrDefault<string, string>(keyReceiverRewareState, null); } }
+        private static readonly string keyReceiverRewardState = "receiverRewardState";
+        public string receiverRewardState { get { return this.GetValueOrDefault<string, string>(keyReceiverRewardState, null); } }
 
         private static readonly string keyCreatedAt = "createdAt";
         public string createdAt { get { return this.GetValueOrDefault<string, string>(keyCreatedAt, null); } }

@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using Valrinor.Internal;
 using Valrinor.SDK.Internal;
 
-using NativeTypes = System.Collections.Generic.IDictionary<string, object>;
-
 namespace Valrinor.SDK.Kakao
 {
     public sealed class NZKakaoTalkProfile : NZObject<string, object>

@@ -3,8 +3,6 @@ using System.Linq;
 using Valrinor.Internal;
 using Valrinor.SDK.Internal;
 
-using NativeTypes = System.Collections.Generic.IDictionary<string, object>;
-
 namespace Valrinor.SDK.Kakao
 {
     public sealed class NZKakaoUserProfile : NZObject<string, object>
