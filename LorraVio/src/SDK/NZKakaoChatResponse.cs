@@ -32,12 +32,12 @@ namespace LorraVio.SDK
 
 		private void BuildSubitems()
 		{
-			var x = this[keyChatInfoList] as Dictionary<string, object>[];
+			var chatInfos = this[keyChatInfoList] as Dictionary<string, object>[];
 			chatInfoList = new List<NZKakaoChatInfo>();
 
-			foreach (var d in x)
+			foreach (var chatInfo in chatInfos)
 			{
-				this.chatInfoList.Add(new NZKakaoChatInfo(d));
+				this.chatInfoList.Add(new NZKakaoChatInfo(chatInfo));
 			}
 		}
 		#endregion // Additional Methods

@@ -8,7 +8,7 @@ namespace LorraVio.SDK
     {
         public NZKakaoFriendRankingResponse()
         {
-			friendRankingInfos = new System.Collections.Generic.List<NZKakaoFriendRankingInfo>();
+			friendRankingInfos = new List<NZKakaoFriendRankingInfo>();
         }
 
         #region Additional Methods

@@ -32,12 +32,12 @@ namespace LorraVio.SDK
 
 		private void BuildSubitems()
 		{
-			var x = this[keyFriendInfoList] as Dictionary<string, object>[];
+			var friendInfos = this[keyFriendInfoList] as Dictionary<string, object>[];
 			friendInfoList = new List<NZKakaoFriendInfo>();
 
-			foreach (var d in x)
+			foreach (var friendInfo in friendInfos)
 			{
-				this.friendInfoList.Add(new NZKakaoFriendInfo(d));
+				this.friendInfoList.Add(new NZKakaoFriendInfo(friendInfo));
 			}
 		}
 		#endregion // Additional Methods

@@ -50,12 +50,12 @@ namespace LorraVio.SDK
 			NZCore.instance.asyncManager.QueueOnMainThread(() =>
 			{
 				var json = PlayerPrefs.GetString("NZ_KakaoMockup_invitableFriends", "_");
-				var dic = NZJson.JsonToObject<List<object>>(json);
+				var friends = NZJson.JsonToObject<List<object>>(json);
 				NZKakaoFriendsResponse response = new NZKakaoFriendsResponse();
-				response.totalCount = dic.Count;
+				response.totalCount = friends.Count;
 				response.friendInfoList = new List<NZKakaoFriendInfo>();
 
-				foreach (var friend in dic.Skip(offset).Take(limit))
+				foreach (var friend in friends.Skip(offset).Take(limit))
 				{
 					response.friendInfoList.Add(new NZKakaoFriendInfo((Dictionary<string, object>)friend));
 				}
@@ -71,12 +71,12 @@ namespace LorraVio.SDK
 			NZCore.instance.asyncManager.QueueOnMainThread(() =>
 			{
 				var json = PlayerPrefs.GetString("NZ_KakaoMockup_registeredFriends", "_");
-				var dic = NZJson.JsonToObject<List<object>>(json);
+				var friends = NZJson.JsonToObject<List<object>>(json);
 				NZKakaoFriendsResponse response = new NZKakaoFriendsResponse();
-				response.totalCount = dic.Count;
+				response.totalCount = friends.Count;
 				response.friendInfoList = new List<NZKakaoFriendInfo>();
 
-				foreach (var friend in dic.Skip(offset).Take(limit))
+				foreach (var friend in friends.Skip(offset).Take(limit))
 				{
 					response.friendInfoList.Add(new NZKakaoFriendInfo((Dictionary<string, object>)friend));
 				}
@@ -92,12 +92,12 @@ namespace LorraVio.SDK
 			NZCore.instance.asyncManager.QueueOnMainThread(() =>
 			{
 				var json = PlayerPrefs.GetString("NZ_KakaoMockup_multichatList", "_");
-				var dic = NZJson.JsonToObject<List<object>>(json);
+				var chats = NZJson.JsonToObject<List<object>>(json);
 				NZKakaoChatResponse response = new NZKakaoChatResponse();
-				response.totalCount = dic.Count;
+				response.totalCount = chats.Count;
 				response.chatInfoList = new List<NZKakaoChatInfo>();
 
-				foreach (var chatInfo in dic.Skip(offset).Take(limit))
+				foreach (var chatInfo in chats.Skip(offset).Take(limit))
 				{
 					response.chatInfoList.Add(new NZKakaoChatInfo((Dictionary<string, object>)chatInfo));
 				}

@@ -51,7 +51,7 @@ namespace LorraVio.SDK
 					if (result.isSuccess && promotion != null) {
 						ui.SetPromotion (promotion);
 					} else {
-						NZDebug.Verbose ("Canoot show ending promotion image.");
+						NZDebug.Verbose ("Cannot show ending promotion image.");
 					}
 				});
 			});
