@@ -7,8 +7,6 @@ namespace LorraVio.SDK
 {
     public class NZKakaoFriendRankingInfo : NZObject<string, object>
     {
-		NZKakaoFriendInfo _friendInfo;
-
 		internal NZKakaoFriendRankingInfo()
 		{
 		}

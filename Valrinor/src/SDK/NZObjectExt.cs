@@ -13,26 +13,22 @@ namespace Valrinor.SDK {
 
 		private static T convertAs<T> (object value)
 		{
-			try{
-				if (typeof(T).GetTypeInfo().IsGenericType)
-				{
-					#pragma warning disable
-					return (T)value;
-					#pragma warning restore
-				}
-
-				var elementType = typeof(T).GetElementType();
-				if (elementType != null)
-				{
-					#pragma warning disable
-					return (T)value;
-					#pragma warning restore
-				}
-
-				return(T)Convert.ChangeType (value, typeof(T));
-			} catch (Exception) {
-				throw;
+			if (typeof(T).GetTypeInfo().IsGenericType)
+			{
+				#pragma warning disable
+				return (T)value;
+				#pragma warning restore
 			}
+
+			var elementType = typeof(T).GetElementType();
+			if (elementType != null)
+			{
+				#pragma warning disable
+				return (T)value;
+				#pragma warning restore
+			}
+
+			return(T)Convert.ChangeType (value, typeof(T));
 		}
 
 		public static T GetValueOrDefault<K, T> (this IDictionary<K, object> source, K key,T defaultValue)
